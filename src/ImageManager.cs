@@ -63,6 +63,7 @@ namespace HerbertEditor
             if (stage.Problem != problem)
             {
                 now = new Bitmap(baseImg);
+                problem = stage.Problem;
                 Graphics g = Graphics.FromImage(now);
                 var f = stage.CellData;
                 for (int y = 0; y < 25; y++)
