@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Windows.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -18,6 +19,12 @@ namespace HerbertEditor.Tests
             return ((Bitmap)form.picture.Image).GetPixel(x * 12 + 15, y * 12 + 14);
         }
 
+        private static void Paint(MainForm form, int kind, int x, int y)
+        {
+            form.palette[kind].PerformClick();
+            form.PictureMouseDown(null, new MouseEventArgs(MouseButtons.Left, 1, x * 12 + 15, y * 12 + 14, 0));
+        }
+
         [Fact]
         public void OpensOnTheDefaultBoardWithTheRobotOnTheCentreCell()
         {
@@ -27,6 +34,55 @@ namespace HerbertEditor.Tests
                 Assert.Equal(Robot.ToArgb(), Cell(form, 12, 12).ToArgb());
                 Assert.NotEqual(Robot.ToArgb(), Cell(form, 11, 12).ToArgb());
                 Assert.Equal(0, form.stage.MaxPoint);
+            }
+        }
+    
+        [Fact]
+        public void PaintsTargetsWallsAndANewStartOnCellsOnly()
+        {
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                string empty = form.stage.Problem;
+                form.PictureMouseDown(null, new MouseEventArgs(MouseButtons.Left, 1, 5, 100, 0));
+                form.PictureMouseDown(null, new MouseEventArgs(MouseButtons.Left, 1, 318, 100, 0));
+                Assert.Equal(empty, form.stage.Problem);
+                Assert.False(form.undoButton.Enabled);
+
+                Paint(form, 1, 3, 4);
+                Paint(form, 3, 5, 4);
+                Paint(form, 0, 20, 21);
+                Assert.Equal('o', form.stage.CellData[3, 4]);
+                Assert.Equal(1, form.stage.MaxPoint);
+                Assert.Equal('x', form.stage.CellData[5, 4]);
+                Assert.Equal(20, form.stage.StartX);
+                Assert.Equal(21, form.stage.StartY);
+                Assert.Equal(Robot.ToArgb(), Cell(form, 20, 21).ToArgb());
+                Assert.NotEqual(Robot.ToArgb(), Cell(form, 12, 12).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void DeleteThenUndoThenRedo()
+        {
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                Paint(form, 1, 3, 4);
+                string painted = form.stage.Problem;
+                form.DeleteClick(null, null);
+                Assert.Equal(0, form.stage.MaxPoint);
+                Assert.Equal('.', form.stage.CellData[3, 4]);
+
+                form.UndoClick(null, null);
+                Assert.Equal(painted, form.stage.Problem);
+                Assert.Equal('o', form.stage.CellData[3, 4]);
+                Assert.True(form.redoButton.Enabled);
+
+                form.RedoClick(null, null);
+                Assert.Equal('.', form.stage.CellData[3, 4]);
+                Assert.False(form.redoButton.Enabled);
+                Assert.True(form.undoButton.Enabled);
             }
         }
     }
