@@ -6,7 +6,7 @@ namespace HerbertEditor
 {
     /// <summary>
     /// The main window: the board drawn by ImageManager from one Stage, a palette that paints cells
-    /// on it, and undo and redo of the edits.
+    /// on it, undo and redo of the edits, and a runner that steps the robot through a program.
     /// </summary>
     public class MainForm : Form
     {
@@ -15,16 +15,21 @@ namespace HerbertEditor
         internal Stage stage = new Stage();
         private ImageManager imageManager;
         private UndoManager undoManager = new UndoManager();
+        private Interpreter interpreter;
         internal ExecuteState state = ExecuteState.Stop;
         internal int selected;
         internal PictureBox picture = new PictureBox();
         internal Button[] palette = new Button[5];
         internal Button undoButton, redoButton;
+        internal TextBox codeBox = new TextBox();
+        internal Label pointLabel = new Label();
+        internal Label messageLabel = new Label();
+        internal Timer timer = new Timer();
 
         public MainForm()
         {
             Text = "HerbertEditor";
-            ClientSize = new Size(510, 335);
+            ClientSize = new Size(510, 370);
             imageManager = new ImageManager(typeof(MainForm));
             stage.SetDefaultStage();
             picture.SetBounds(8, 8, 319, 319);
@@ -38,6 +43,20 @@ namespace HerbertEditor
             AddButton("", 335, 46, 30, new EventHandler(DeleteClick)).Image = imageManager.Delete;
             undoButton = AddButton("Undo", 369, 46, 64, new EventHandler(UndoClick));
             redoButton = AddButton("Redo", 437, 46, 64, new EventHandler(RedoClick));
+            codeBox.Multiline = codeBox.AcceptsReturn = true;
+            codeBox.ScrollBars = ScrollBars.Both;
+            codeBox.Font = new Font(FontFamily.GenericMonospace, 10);
+            codeBox.SetBounds(335, 84, 166, 170);
+            Controls.Add(codeBox);
+            AddButton("Play", 335, 260, 52, new EventHandler(PlayClick));
+            AddButton("Pause", 392, 260, 52, new EventHandler(PauseClick));
+            AddButton("Stop", 449, 260, 52, new EventHandler(StopClick));
+            pointLabel.SetBounds(335, 298, 166, 20);
+            messageLabel.SetBounds(8, 334, 494, 32);
+            Controls.Add(pointLabel);
+            Controls.Add(messageLabel);
+            timer.Interval = 50;
+            timer.Tick += new EventHandler(TimerTick);
             undoManager.Change += new EventHandler(UndoChange);
             UndoChange(null, EventArgs.Empty);
             SelectKind(1);
@@ -60,6 +79,7 @@ namespace HerbertEditor
             picture.Image = imageManager.GetField(stage);
             // GetField makes a new bitmap each call; the shown one is freed at once.
             if (old != null) old.Dispose();
+            pointLabel.Text = stage.Point + " / " + stage.MaxPoint;
         }
 
         private void SelectKind(int kind)
@@ -111,6 +131,72 @@ namespace HerbertEditor
         {
             undoButton.Enabled = undoManager.CanUndo;
             redoButton.Enabled = undoManager.CanRedo;
+        }
+
+        internal void PlayClick(object sender, EventArgs e)
+        {
+            if (state == ExecuteState.Stop)
+            {
+                try
+                {
+                    interpreter = new Interpreter(codeBox.Text);
+                }
+                catch (InterpreterException ex)
+                {
+                    messageLabel.Text = ex.Message;
+                    return;
+                }
+                stage.Start();
+                imageManager.InitLine(stage);
+                messageLabel.Text = "";
+            }
+            state = ExecuteState.Play;
+            timer.Start();
+        }
+
+        internal void PauseClick(object sender, EventArgs e)
+        {
+            if (state != ExecuteState.Play) return;
+            timer.Stop();
+            state = ExecuteState.Pause;
+        }
+
+        internal void StopClick(object sender, EventArgs e)
+        {
+            timer.Stop();
+            stage.Stop();
+            state = ExecuteState.Stop;
+            messageLabel.Text = "";
+            Redraw();
+        }
+
+        internal void TimerTick(object sender, EventArgs e)
+        {
+            char c;
+            try
+            {
+                c = interpreter.Step();
+            }
+            catch (InterpreterException ex)
+            {
+                StopClick(null, null);
+                messageLabel.Text = ex.Message;
+                return;
+            }
+            // The end of the program leaves the robot and its trail in place until Stop.
+            if (c == '\0')
+            {
+                PauseClick(null, null);
+                return;
+            }
+            StepResult result = stage.Step(c);
+            imageManager.UpdateLine(stage, result);
+            Redraw();
+            if (result == StepResult.Clear)
+            {
+                PauseClick(null, null);
+                messageLabel.Text = "The board is cleared.";
+            }
         }
     }
 }

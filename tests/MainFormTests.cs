@@ -85,5 +85,80 @@ namespace HerbertEditor.Tests
                 Assert.True(form.undoButton.Enabled);
             }
         }
+
+        private static void Run(MainForm form, string code)
+        {
+            form.codeBox.Text = code;
+            form.PlayClick(null, null);
+            for (int i = 0; i < 1000 && form.timer.Enabled; i++) form.TimerTick(null, null);
+        }
+
+        [Fact]
+        public void ARecursiveProgramCollectsEveryTargetAndClearsTheBoard()
+        {
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                Paint(form, 1, 12, 9);
+                Paint(form, 1, 15, 9);
+                Paint(form, 1, 15, 12);
+                Run(form, "a:sssra\na");
+                Assert.Equal("3 / 3", form.pointLabel.Text);
+                Assert.Equal("The board is cleared.", form.messageLabel.Text);
+                Assert.Equal(15, form.stage.X);
+                Assert.Equal(12, form.stage.Y);
+                Assert.Equal(Robot.ToArgb(), Cell(form, 15, 12).ToArgb());
+                // The trail runs through the cell between the start and the first target.
+                Assert.Equal(Color.Black.ToArgb(), ((Bitmap)form.picture.Image).GetPixel(159, 147).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void PauseKeepsTheRobotAndStopPutsItBackOnItsStart()
+        {
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                form.codeBox.Text = "a:sa\na";
+                form.PlayClick(null, null);
+                form.TimerTick(null, null);
+                form.TimerTick(null, null);
+                form.PauseClick(null, null);
+                Assert.Equal(ExecuteState.Pause, form.state);
+                Assert.False(form.timer.Enabled);
+                Paint(form, 1, 3, 4);
+                Assert.Equal('.', form.stage.CellData[3, 4]);
+
+                form.PlayClick(null, null);
+                Assert.True(form.timer.Enabled);
+                form.TimerTick(null, null);
+                Assert.Equal(9, form.stage.Y);
+
+                form.StopClick(null, null);
+                Assert.Equal(ExecuteState.Stop, form.state);
+                Assert.False(form.timer.Enabled);
+                Assert.Equal(12, form.stage.Y);
+                Assert.Equal(Robot.ToArgb(), Cell(form, 12, 12).ToArgb());
+                Assert.NotEqual(Color.Black.ToArgb(), ((Bitmap)form.picture.Image).GetPixel(159, 147).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void BadCodeIsShownAndLeavesTheBoardStopped()
+        {
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                Run(form, "");
+                Assert.StartsWith("Syntax error", form.messageLabel.Text);
+                Assert.Equal(ExecuteState.Stop, form.state);
+
+                Run(form, "a:sb\na");
+                Assert.StartsWith("Run error", form.messageLabel.Text);
+                Assert.Equal(ExecuteState.Stop, form.state);
+                Assert.False(form.timer.Enabled);
+                Assert.Equal(12, form.stage.Y);
+            }
+        }
     }
 }
