@@ -36,7 +36,7 @@ namespace HerbertEditor.Tests
                 Assert.Equal(0, form.stage.MaxPoint);
             }
         }
-    
+
         [Fact]
         public void PaintsTargetsWallsAndANewStartOnCellsOnly()
         {

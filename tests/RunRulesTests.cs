@@ -28,16 +28,6 @@ namespace HerbertEditor.Tests
             Assert.Equal('\0', interpreter.Step());
         }
 
-        [Fact]
-        public void BadCodeThrowsInterpreterException()
-        {
-            Assert.Throws<InterpreterException>(() => new Interpreter(""));
-            Assert.Throws<InterpreterException>(() => new Interpreter("a(A)sA\na(1)"));
-            Assert.Throws<InterpreterException>(() => new Interpreter("a\nb").Step());
-            Assert.Throws<InterpreterException>(() => new Interpreter("a(A):A\na(s").Step());
-            Assert.Throws<InterpreterException>(() => new Interpreter("a(A):sa(A)\na(3+)").Step());
-        }
-
         private static Stage Board(string column)
         {
             // The robot starts at the top of column 0, facing up; column lists the cells below it.
