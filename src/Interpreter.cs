@@ -119,7 +119,7 @@ namespace HerbertEditor
                 {
                     // Parameter letters are replaced as text by the argument string.
                     if (function.args.ContainsKey(function.code[i])) codeInsert.AddRange(dict[function.args[function.code[i]]].ToCharArray());
-                    else codeInsert.Add(functions[c].code[i]);
+                    else codeInsert.Add(function.code[i]);
                 }
                 executionCode.InsertRange(0, codeInsert);
                 c = Step();
