@@ -32,14 +32,14 @@ namespace HerbertEditor
             Delete = new Bitmap(t, "img.delete.png");
 
             // img.tip.png is a strip of 12-pixel tiles; drawing at -12*i brings tile i into view.
-            Bitmap g = new Bitmap(t, "img.tip.png");
+            Bitmap strip = new Bitmap(t, "img.tip.png");
             Graphics gr;
             tip = new Bitmap[4];
             for (int i = 0; i < 4; i++)
             {
                 tip[i] = new Bitmap(12, 12);
                 gr = Graphics.FromImage(tip[i]);
-                gr.DrawImage(g, -12 * i, 0);
+                gr.DrawImage(strip, -12 * i, 0);
                 gr.Dispose();
             }
 
